@@ -8,6 +8,7 @@ using UnityEngine;
 public class GameInitializer : MonoBehaviour {
 	public GameObject travelCardPrefab;
 	public GameObject monsterCardPrefab;
+	public GameObject cardPrefab;
 
 	// Use this for initialization
 	void Start () {
@@ -15,6 +16,94 @@ public class GameInitializer : MonoBehaviour {
 		// exist before a travel card is drawn, not before this call.
 		CreateEncounters();
 		CreateMonsters();
+		CreateCards();
+	}
+
+	void CreateCards() {
+		// Wound
+		Card card = Instantiate(cardPrefab).GetComponent<Card>();
+		// Templates are deactivated; the copies go into the piles.
+		card.gameObject.SetActive(false);
+		card.title = "Wound";
+		card.description = "Can't be played.";
+		card.typeDescription = "Wound";
+		card.playability = Playability.Utility;
+		card.cost = 0;
+		// No onCardPlayed: it can't be played.
+		GameManager.instance.AddCardToDatabase(Rarity.Wound, card);
+
+		// Punch
+		card = Instantiate(cardPrefab).GetComponent<Card>();
+		card.gameObject.SetActive(false);
+		card.title = "Punch";
+		card.description = "Deal 2 damage to a random monster.";
+		card.typeDescription = "Maneuver";
+		card.playability = Playability.Attack;
+		card.cost = 1;
+		card.onCardPlayed = (c) => {
+			GameManager.instance.DamageRandomMonster(2);
+		};
+		GameManager.instance.AddCardToDatabase(Rarity.Starter, card);
+
+		// Bandage
+		card = Instantiate(cardPrefab).GetComponent<Card>();
+		card.gameObject.SetActive(false);
+		card.title = "Bandage";
+		card.description = "Heal 3 endurance.";
+		card.typeDescription = "Tool";
+		card.playability = Playability.Buff;
+		card.cost = 0;
+		card.onCardPlayed = (c) => {
+			GameManager.instance.HealPlayer(3);
+		};
+		GameManager.instance.AddCardToDatabase(Rarity.Common, card);
+
+		// Sweeping Kick
+		card = Instantiate(cardPrefab).GetComponent<Card>();
+		card.gameObject.SetActive(false);
+		card.title = "Sweeping Kick";
+		card.description = "Deal 2 damage to every monster.";
+		card.typeDescription = "Maneuver";
+		card.playability = Playability.Attack;
+		card.cost = 2;
+		card.onCardPlayed = (c) => {
+			GameManager.instance.DamageAllMonsters(2);
+		};
+		GameManager.instance.AddCardToDatabase(Rarity.Rare, card);
+
+		// Scalpel
+		card = Instantiate(cardPrefab).GetComponent<Card>();
+		card.gameObject.SetActive(false);
+		card.title = "Scalpel";
+		card.description = "Cut out a Wound from your hand, deck or discard pile.";
+		card.typeDescription = "Tool";
+		card.playability = Playability.Utility;
+		card.cost = 1;
+		card.onCardPlayed = (c) => {
+			GameManager.instance.ShowCardSelectionWindow((w) => {
+				w.transform.SetParent(null);
+				Destroy(w.gameObject);
+			}, true, true, true, CardSelectionDialog.Filter_IsWound);
+		};
+		GameManager.instance.AddCardToDatabase(Rarity.Epic, card);
+
+		// Bat Wings
+		card = Instantiate(cardPrefab).GetComponent<Card>();
+		card.gameObject.SetActive(false);
+		card.title = "Bat Wings";
+		card.description = "Melee monsters can't hit you for 2 turns.";
+		card.typeDescription = "Wings";
+		card.playability = Playability.Buff;
+		card.cost = 2;
+		card.onCardPlayed = (c) => {
+			GameManager.instance.flying += 2;
+		};
+		GameManager.instance.AddCardToDatabase(Rarity.Legendary, card);
+
+		// Starting deck
+		for(int i = 0; i < 10; i++) {
+			GameManager.instance.AddCardToDeck("Punch");
+		}
 	}
 
 	void CreateMonsters() {
