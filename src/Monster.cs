@@ -176,9 +176,14 @@ public class Monster : MonoBehaviour {
 
 
 
-	// Monster speech is not implemented; only logs an error.
+	// Shows the line as floating text under the monster.
 	public void DoMonsterSpeech(string s) {
-		Debug.LogError("Monster Speech not implemented.");
+		GameObject fdt = Instantiate(GameManager.instance.floatingDamageTextPrefab);
+		fdt.transform.SetParent(transform);
+		fdt.transform.localScale = Vector3.one;
+		fdt.transform.localPosition = Vector3.zero;
+
+		fdt.GetComponent<Text>().text = s;
 	}
 	public void ApplyCondition(Condition cond, int duration) {
 		// A new condition never shortens an existing, longer one.
