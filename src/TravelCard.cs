@@ -44,9 +44,9 @@ public class TravelCard : MonoBehaviour {
 		onCardDrawn();
 		GameManager.instance.pendingEncounterReward = onEncounterComplete;
 
-		// Unchosen cards are discarded without their buttons. Reparenting shrinks the parent, so
-		// the loop index can skip siblings.
-		for(int c = 0; c < transform.parent.childCount; c++) {
+		// Unchosen cards are discarded without their buttons. The loop walks from the last child
+		// down, so reparenting one doesn't skip the next.
+		for(int c = transform.parent.childCount - 1; c >= 0; c--) {
 			Transform t = transform.parent.GetChild(c);
 			if(t != this.transform) {
 				t.SetParent(travelCardDiscard.transform);
