@@ -44,8 +44,7 @@ namespace UnityEngine {
 		}
 
 		static bool Kept(Type t) {
-			return t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || t.IsArray
-				|| typeof(Object).IsAssignableFrom(t);
+			return t.IsValueType || t == typeof(string) || t.IsArray || typeof(Object).IsAssignableFrom(t);
 		}
 
 		// Takes effect at the end of the frame.
