@@ -127,12 +127,13 @@ public class CardSelectionDialog : MonoBehaviour {
 	public void SelectedCard(Card c) {
 		Debug.Log ("SelectedCard");
 		cardSelectionCallback(c);
-		CloseWindow();
+		// A card the callback moved elsewhere is not put back by CloseWindow.
 		if(c.transform.parent != grid.transform) {
 			cardsFromHand.Remove(c);
 			cardsFromDeck.Remove(c);
 			cardsFromDiscard.Remove(c);
 		}
+		CloseWindow();
 	}
 
 	/// <summary>
