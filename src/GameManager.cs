@@ -208,7 +208,7 @@ public class GameManager : MonoBehaviour {
 
 		// Only do turn for monsters if in combat mode.
 		if (IsCombatMode()) {
-			if(isModal) 
+			while(isModal) 
 				yield return null;
 
 			// Monsters are handled one at a time, waiting for each one's queued animations before
@@ -218,6 +218,9 @@ public class GameManager : MonoBehaviour {
 				monster.DoTurn();
 				// Refresh monster conditions
 				monster.transform.GetComponentInChildren<ConditionBox>().UpdateMonsterConditions();
+				// A monster that died on its own turn has left the container, so the next one is now at i.
+				if(monster.transform.parent != monsterContainer.transform)
+					i--;
 
 				// Wait for animations to play out...
 				while(isAnimating) {

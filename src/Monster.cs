@@ -144,7 +144,8 @@ public class Monster : MonoBehaviour {
 			if(onMonsterAction == null) {
 				Debug.LogError("Monster '" + title + "' doesn't have any actions.");
 			}else {
-				animator.SetBool("Attack", true);
+				if(animator != null)
+					animator.SetBool("Attack", true);
 				GameManager.instance.EnqueueAnimation(Animation_Attacking);
 
 				onMonsterAction(this);
