@@ -189,6 +189,17 @@ public class GameTests {
 		Assert.Equal(9, gm.endurance);
 		Assert.Equal(new[] { "Orc", "Skeleton" }, gm.AllMonsters().Select(m => m.title));
 		Assert.Equal(2, ms[1].hitPoints);
+
+		// An Orc with no Animator acts, and one killed by thorns on its turn doesn't skip the next.
+		Load();
+		UnityEngine.Object.Destroy(gm.monsterDatabase["Orc"].GetComponent<Animator>());
+		Frames(1);
+		ms = Spawn("Orc", "Orc");
+		ms[1].hitPoints = 4;
+		gm.AddThorns(new Thorns(2, 1));
+		EndTurn();
+		Assert.Equal(6, gm.endurance);
+		Assert.Equal(new[] { ms[1] }, gm.AllMonsters());
 	}
 
 	[Fact]
@@ -290,6 +301,12 @@ public class GameTests {
 		gm.windowCardSelection.GetComponent<CardSelectionDialog>().CloseWindow();
 		Assert.Equal(new[] { 5, 6, 2 }, piles.Select(p => Cards(p).Count));
 		Assert.False(gm.windowCardSelection.activeSelf);
+
+		// A card the callback moves stays where it put it.
+		gm.ShowCardSelectionWindow(c => Utilities.PlayerDiscard().GetComponent<Deck>().AddCard(c), true, false, false);
+		Engine.Click(grid.GetChild(0).gameObject);
+		Frames(1);
+		Assert.Equal(new[] { 4, 6, 3 }, piles.Select(p => Cards(p).Count));
 	}
 
 	[Fact]
@@ -335,6 +352,10 @@ public class GameTests {
 		for(int i = 0; i < 7; i++) new GameObject("Cell").transform.SetParent(grid);
 		Frames(1);
 		Assert.Equal(320, grid.GetComponent<RectTransform>().sizeDelta.y);
+		// Narrower than one cell: one column.
+		grid.GetComponent<RectTransform>().sizeDelta = new Vector2(50, 0);
+		Frames(1);
+		Assert.Equal(1120, grid.GetComponent<RectTransform>().sizeDelta.y);
 
 		Utilities u = UnityEngine.Object.FindObjectOfType<Utilities>();
 		Assert.Equal(new[] { u.colorWound, u.colorCommon, u.colorCommon, u.colorRare, u.colorEpic, u.colorLegendary, u.colorCommon },
