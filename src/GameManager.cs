@@ -429,8 +429,7 @@ public class GameManager : MonoBehaviour {
 			return;
 		}
 
-		Card toAdd = allCards[title];
-		AddCardToDiscard(toAdd);
+		AddCardToDiscard(allCards[title]);
 	}
 
 	public void AddCardToDeck(string title) {
@@ -439,8 +438,7 @@ public class GameManager : MonoBehaviour {
 			return;
 		}
 
-		Card toAdd = allCards[title];
-		AddCardToDeck(toAdd);
+		AddCardToDeck(allCards[title]);
 	}
 
 
