@@ -483,7 +483,7 @@ public class GameManager : MonoBehaviour {
 	public void ShowLootWindow(Card c) {
 		windowLoot.SetActive(true);
 		isModal = true;
-		Transform t = windowLoot.transform.Find("CardPlaceholder").transform;
+		Transform t = windowLoot.transform.Find("CardPlaceholder");
 		c.gameObject.SetActive(true);
 
 		if(c.typeDescription == "Tool") {

@@ -51,8 +51,8 @@ public class TravelCard : MonoBehaviour {
 			if(t != this.transform) {
 				t.SetParent(travelCardDiscard.transform);
 				Destroy(t.GetComponent<Button>());
-				t.transform.localPosition = Vector3.zero;
-				t.transform.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+				t.localPosition = Vector3.zero;
+				t.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
 		
 			}
 		}
